@@ -79,7 +79,7 @@ namespace PPT2PNG
                         fs1.Close();
                         return;
                     }
-                    string name = filePath.Substring(filePath.LastIndexOf('\\') + 1);
+                    string name = filePath.Substring(filePath.LastIndexOfAny(new[] { '\\', '/' }) + 1);
                     name = name.Substring(0, name.LastIndexOf('.'));
                     for (int i = 1; i <= presentation.Slides.Count; i++)
                     {

@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Xunit;
+
+namespace PPT2PNG.Tests
+{
+    public class ProgramTests
+    {
+        static readonly string Deck = Path.Combine(AppContext.BaseDirectory, "deck.pptx");
+        static readonly byte[] PngSignature = { 137, 80, 78, 71, 13, 10, 26, 10 };
+
+        static string NewFolder() => Directory.CreateTempSubdirectory("PPT2PNG.Tests").FullName;
+
+        // Calls the program's entry point in a fresh current folder and returns its ppt_temp, or null
+        static string Run(params string[] args)
+        {
+            Directory.SetCurrentDirectory(NewFolder());
+            Assembly.Load("PPT2PNG").EntryPoint.Invoke(null, new object[] { args });
+            return File.Exists("PPT2PNG/ppt_temp") ? File.ReadAllText("PPT2PNG/ppt_temp").Trim() : null;
+        }
+
+        static string[] Names(string folder) => Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n).ToArray();
+
+        [Fact]
+        public void ConvertsEverySlideIntoAnEmptiedFolder()
+        {
+            var outdir = NewFolder();
+            File.WriteAllText(Path.Combine(outdir, "stale.png"), "old");
+
+            Assert.Equal("success", Run("1", Deck, outdir));
+            Assert.Equal(new[] { "deck001.png", "deck002.png" }, Names(outdir));
+            foreach (var png in Directory.GetFiles(outdir))
+            {
+                Assert.Equal(PngSignature, File.ReadAllBytes(png).Take(8));
+            }
+        }
+
+        [Fact]
+        public void ReportsEachFailure()
+        {
+            var broken = Path.Combine(NewFolder(), "broken.pptx");
+            File.WriteAllText(broken, "not a presentation");
+
+            Assert.Equal("args length is not 3", Run("1", Deck));
+            Assert.Equal("file not exist", Run("1", Path.Combine(NewFolder(), "missing.pptx"), NewFolder()));
+            Assert.Equal("ppt file open failed", Run("1", broken, NewFolder()));
+        }
+
+        [Fact]
+        public void ConvertsPptAndSkipsOtherExtensions()
+        {
+            var source = NewFolder();
+            File.Copy(Deck, Path.Combine(source, "copy.ppt"));
+            File.Copy(Deck, Path.Combine(source, "copy.odp"));
+            var pptOut = NewFolder();
+            var otherOut = NewFolder();
+
+            Assert.Equal("success", Run("1", Path.Combine(source, "copy.ppt"), pptOut));
+            Assert.Equal(new[] { "copy001.png", "copy002.png" }, Names(pptOut));
+            Run("1", Path.Combine(source, "copy.odp"), otherOut);
+            Assert.Empty(Names(otherOut));
+        }
+    }
+}
