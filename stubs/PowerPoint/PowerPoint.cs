@@ -38,10 +38,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         static void Run(string program, params string[] arguments)
         {
-            var start = new ProcessStartInfo(program, arguments) { RedirectStandardOutput = true, RedirectStandardError = true };
-            using var process = Process.Start(start);
-            process.StandardOutput.ReadToEnd();
-            process.StandardError.ReadToEnd();
+            using var process = Process.Start(program, arguments);
             process.WaitForExit();
         }
     }
