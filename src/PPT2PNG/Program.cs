@@ -7,6 +7,7 @@ namespace PPT2PNG
     {
         static void Main(string[] args)
         {
+            PPTApplication pptApp = null;
             try
             {
                 // 若PPT2PNG目录不存在则创建
@@ -60,10 +61,10 @@ namespace PPT2PNG
                 if(Directory.Exists(dir)) Directory.Delete(dir, true);
                 Directory.CreateDirectory(dir);
                 // 判断文件类型
-                var extension = Path.GetExtension(filePath);
+                var extension = Path.GetExtension(filePath).ToLowerInvariant();
                 if(extension == ".ppt" || extension == ".pptx")
                 {
-                    PPTApplication pptApp = new PPTApplication();
+                    pptApp = new PPTApplication();
                     // 打开文件
                     var presentation = pptApp.Presentations.Open(filePath, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoFalse);
                     // 如果打开失败
@@ -85,6 +86,8 @@ namespace PPT2PNG
                     {
                         presentation.Slides[i].Export(dir + "/" + name + i.ToString("D3") + ".png", "png", 0, 0);
                     }
+                    // 关闭文件
+                    presentation.Close();
                     FileStream fs = new FileStream("PPT2PNG/ppt_temp", FileMode.Create);
                     StreamWriter m_streamWriter = new StreamWriter(fs);
                     //开始写入
@@ -93,6 +96,17 @@ namespace PPT2PNG
                     m_streamWriter.Close();
                     //关闭流
                     fs.Close();
+                }
+                else
+                {
+                    FileStream fs1 = new FileStream("PPT2PNG/ppt_temp", FileMode.Create);
+                    StreamWriter sw = new StreamWriter(fs1);
+                    //开始写入
+                    sw.WriteLine("file type not supported", System.Text.Encoding.UTF8);
+                    //清空缓冲区
+                    sw.Close();
+                    //关闭流
+                    fs1.Close();
                 }
             }
             catch(Exception e)
@@ -107,6 +121,11 @@ namespace PPT2PNG
                 //关闭流
                 fs1.Close();
                 return;
+            }
+            finally
+            {
+                // 退出PowerPoint
+                pptApp?.Quit();
             }
         }
     }

@@ -21,6 +21,9 @@ namespace PPT2PNG.Tests
             return File.Exists("PPT2PNG/ppt_temp") ? File.ReadAllText("PPT2PNG/ppt_temp").Trim() : null;
         }
 
+        // The stand-in's temporary folders, which stay until the program closes the file and quits
+        static int StandInFolders() => Directory.GetDirectories(Path.GetTempPath(), "PPT2PNG*").Count(d => !Path.GetFileName(d).StartsWith("PPT2PNG."));
+
         static string[] Names(string folder) => Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n).ToArray();
 
         [Fact]
@@ -28,8 +31,10 @@ namespace PPT2PNG.Tests
         {
             var outdir = NewFolder();
             File.WriteAllText(Path.Combine(outdir, "stale.png"), "old");
+            var folders = StandInFolders();
 
             Assert.Equal("success", Run("1", Deck, outdir));
+            Assert.Equal(folders, StandInFolders());
             Assert.Equal(new[] { "deck001.png", "deck002.png" }, Names(outdir));
             foreach (var png in Directory.GetFiles(outdir))
             {
@@ -45,21 +50,23 @@ namespace PPT2PNG.Tests
 
             Assert.Equal("args length is not 3", Run("1", Deck));
             Assert.Equal("file not exist", Run("1", Path.Combine(NewFolder(), "missing.pptx"), NewFolder()));
+            var folders = StandInFolders();
             Assert.Equal("ppt file open failed", Run("1", broken, NewFolder()));
+            Assert.Equal(folders, StandInFolders());
         }
 
         [Fact]
-        public void ConvertsPptAndSkipsOtherExtensions()
+        public void ConvertsPptInAnyCaseAndRejectsOtherExtensions()
         {
             var source = NewFolder();
-            File.Copy(Deck, Path.Combine(source, "copy.ppt"));
+            File.Copy(Deck, Path.Combine(source, "copy.PPT"));
             File.Copy(Deck, Path.Combine(source, "copy.odp"));
             var pptOut = NewFolder();
             var otherOut = NewFolder();
 
-            Assert.Equal("success", Run("1", Path.Combine(source, "copy.ppt"), pptOut));
+            Assert.Equal("success", Run("1", Path.Combine(source, "copy.PPT"), pptOut));
             Assert.Equal(new[] { "copy001.png", "copy002.png" }, Names(pptOut));
-            Run("1", Path.Combine(source, "copy.odp"), otherOut);
+            Assert.Equal("file type not supported", Run("1", Path.Combine(source, "copy.odp"), otherOut));
             Assert.Empty(Names(otherOut));
         }
     }
