@@ -89,11 +89,11 @@ namespace PPT2PNG
                     // 关闭文件
                     presentation.Close();
                     FileStream fs = new FileStream("PPT2PNG/ppt_temp", FileMode.Create);
-                    StreamWriter m_streamWriter = new StreamWriter(fs);
+                    StreamWriter streamWriter = new StreamWriter(fs);
                     //开始写入
-                    m_streamWriter.WriteLine("success", System.Text.Encoding.UTF8);
+                    streamWriter.WriteLine("success", System.Text.Encoding.UTF8);
                     //清空缓冲区
-                    m_streamWriter.Close();
+                    streamWriter.Close();
                     //关闭流
                     fs.Close();
                 }
