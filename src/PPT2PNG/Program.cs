@@ -20,7 +20,7 @@ namespace PPT2PNG
                     FileStream fs1 = new FileStream("PPT2PNG/ppt_temp", FileMode.Create);
                     StreamWriter sw = new StreamWriter(fs1);
                     //开始写入
-                    sw.WriteLine("args is  null", System.Text.Encoding.UTF8);
+                    sw.WriteLine("args is  null");
                     //清空缓冲区
                     sw.Close();
                     //关闭流
@@ -33,7 +33,7 @@ namespace PPT2PNG
                     FileStream fs1 = new FileStream("PPT2PNG/ppt_temp", FileMode.Create);
                     StreamWriter sw = new StreamWriter(fs1);
                     //开始写入
-                    sw.WriteLine("args length is not 3", System.Text.Encoding.UTF8);
+                    sw.WriteLine("args length is not 3");
                     //清空缓冲区
                     sw.Close();
                     //关闭流
@@ -50,7 +50,7 @@ namespace PPT2PNG
                     FileStream fs1 = new FileStream("PPT2PNG/ppt_temp", FileMode.Create);
                     StreamWriter sw = new StreamWriter(fs1);
                     //开始写入
-                    sw.WriteLine("file not exist", System.Text.Encoding.UTF8);
+                    sw.WriteLine("file not exist");
                     //清空缓冲区
                     sw.Close();
                     //关闭流
@@ -73,7 +73,7 @@ namespace PPT2PNG
                         FileStream fs1 = new FileStream("PPT2PNG/ppt_temp", FileMode.Create);
                         StreamWriter sw = new StreamWriter(fs1);
                         //开始写入
-                        sw.WriteLine("ppt file open failed", System.Text.Encoding.UTF8);
+                        sw.WriteLine("ppt file open failed");
                         //清空缓冲区
                         sw.Close();
                         //关闭流
@@ -91,7 +91,7 @@ namespace PPT2PNG
                     FileStream fs = new FileStream("PPT2PNG/ppt_temp", FileMode.Create);
                     StreamWriter streamWriter = new StreamWriter(fs);
                     //开始写入
-                    streamWriter.WriteLine("success", System.Text.Encoding.UTF8);
+                    streamWriter.WriteLine("success");
                     //清空缓冲区
                     streamWriter.Close();
                     //关闭流
@@ -102,7 +102,7 @@ namespace PPT2PNG
                     FileStream fs1 = new FileStream("PPT2PNG/ppt_temp", FileMode.Create);
                     StreamWriter sw = new StreamWriter(fs1);
                     //开始写入
-                    sw.WriteLine("file type not supported", System.Text.Encoding.UTF8);
+                    sw.WriteLine("file type not supported");
                     //清空缓冲区
                     sw.Close();
                     //关闭流
