@@ -13,12 +13,12 @@ namespace PPT2PNG.Tests
 
         static string NewFolder() => Directory.CreateTempSubdirectory("PPT2PNG.Tests").FullName;
 
-        // Calls the program's entry point in a fresh current folder and returns its ppt_temp, or null
+        // Calls the program's entry point in a fresh current folder and returns its ppt_temp
         static string Run(params string[] args)
         {
             Directory.SetCurrentDirectory(NewFolder());
             Assembly.Load("PPT2PNG").EntryPoint.Invoke(null, new object[] { args });
-            return File.Exists("PPT2PNG/ppt_temp") ? File.ReadAllText("PPT2PNG/ppt_temp").Trim() : null;
+            return File.ReadAllText("PPT2PNG/ppt_temp").Trim();
         }
 
         // The stand-in's temporary folders, which stay until the program closes the file and quits
