@@ -38,7 +38,7 @@ namespace PPT2PNG.Tests
             Assert.Equal(new[] { "deck001.png", "deck002.png" }, Names(outdir));
             foreach (var png in Directory.GetFiles(outdir))
             {
-                Assert.Equal(PngSignature, File.ReadAllBytes(png).Take(8));
+                Assert.Equal(PngSignature, File.ReadAllBytes(png).Take(PngSignature.Length));
             }
         }
 
