@@ -41,7 +41,6 @@ namespace PPT2PNG
                     return;
                 }
                 // args 0 是进程id args 1 是文件路径 args 2 是输出目录
-                var pid = args[0];
                 var filePath = args[1];
                 var dir = args[2];
                 // 判断文件是否存在
