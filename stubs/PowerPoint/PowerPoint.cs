@@ -1,6 +1,7 @@
 // Stand-in for Microsoft PowerPoint's interop assembly, which cannot run here.
 // Only the members Program.cs calls; LibreOffice turns the file into a PDF and
 // pdftoppm turns each page into a PNG, one slide per page.
+using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -45,7 +46,7 @@ namespace Microsoft.Office.Interop.PowerPoint
             if (!File.Exists(pdf)) return null;
             Run("pdftoppm", "-png", pdf, Path.Combine(folder, "page"));
             // pdftoppm pads the page numbers, so the names sort in page order
-            var pages = Directory.GetFiles(folder, "page-*.png").OrderBy(p => p, System.StringComparer.Ordinal);
+            var pages = Directory.GetFiles(folder, "page-*.png").OrderBy(p => p, StringComparer.Ordinal);
             return new Presentation(folder, new Slides(pages.Select(p => new Slide(p)).ToArray()));
         }
 
