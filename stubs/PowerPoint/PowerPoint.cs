@@ -61,7 +61,7 @@ namespace Microsoft.Office.Interop.PowerPoint
     {
         readonly string folder;
 
-        public Presentation(string folder, Slides slides)
+        internal Presentation(string folder, Slides slides)
         {
             this.folder = folder;
             Slides = slides;
@@ -80,7 +80,7 @@ namespace Microsoft.Office.Interop.PowerPoint
     {
         readonly Slide[] slides;
 
-        public Slides(Slide[] slides)
+        internal Slides(Slide[] slides)
         {
             this.slides = slides;
         }
@@ -95,7 +95,7 @@ namespace Microsoft.Office.Interop.PowerPoint
     {
         readonly string png;
 
-        public Slide(string png)
+        internal Slide(string png)
         {
             this.png = png;
         }
